@@ -22,7 +22,7 @@ public class Card : MonoBehaviour
 			Vector3 vec = (m_target - transform.position).normalized * m_speed * Time.deltaTime;
 			float vecLen = vec.magnitude;
 			float vecLen2 = (m_target - transform.position).magnitude;
-			if (vecLen2 < vecLen) {
+			if (vecLen2 <= vecLen) {
 				transform.position = m_target;
 				m_move = false;
 				if (m_destroy) {
