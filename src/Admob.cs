@@ -135,11 +135,12 @@ public class Admob : MonoBehaviour
 	{
 		try {
 			string path = Application.persistentDataPath;
-			System.IO.StreamReader file = System.IO.File.OpenText (path + "/searer.txt");
-			m_curFailCnt = int.Parse (file.ReadLine());
-			m_showCnt = int.Parse (file.ReadLine());
-			m_tryCnt = int.Parse (file.ReadLine());
-			file.Close ();
+			using (System.IO.StreamReader file = System.IO.File.OpenText (path + "/searer.txt")) {
+				m_curFailCnt = int.Parse (file.ReadLine());
+				m_showCnt = int.Parse (file.ReadLine());
+				m_tryCnt = int.Parse (file.ReadLine());
+				file.Close ();
+			}
 		} catch (Exception e) {
 			print (e.Message);
 		}

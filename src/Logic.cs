@@ -108,10 +108,10 @@ public class Logic : MonoBehaviour
             m_user[i].SetInfo(i);
         }
 
-        // The deck is shuffled with 80 random swaps, so some cards may stay in place.
-        for (int i = 0; i < 80; i++) {
-            int n1 = Random.Range(0, 104);
-            int n2 = Random.Range(0, 104);
+        // Each position swaps with a random one at or after it, so every order is equally likely.
+        for (int i = 0; i < 104; i++) {
+            int n1 = i;
+            int n2 = Random.Range(i, 104);
             int temp = aCards[n1];
             aCards[n1] = aCards[n2];
             aCards[n2] = temp;
@@ -441,7 +441,7 @@ public class Logic : MonoBehaviour
 
     /// <summary>
     /// Reads the stored pairs and builds both lists with the current score inserted in order. A
-    /// missing or bad file is logged and treated as empty.
+    /// missing or bad file is logged, and any pairs read before the fault are kept.
     /// </summary>
     void LoadHighScore()
     {
@@ -455,19 +455,20 @@ public class Logic : MonoBehaviour
 
         try {
             string path = Application.persistentDataPath;
-            System.IO.StreamReader file = System.IO.File.OpenText(path + "/HighScore.txt");
-
-            // File format: a count line, then for each entry a Min line (int) and a Max line
-            // (float).
-            count = int.Parse(file.ReadLine());
-            for (int i = 0; i < count; i++) {
-                loadListScore.Add(int.Parse(file.ReadLine()));
-                loadListScore2.Add(float.Parse(file.ReadLine()));
+            using (System.IO.StreamReader file = System.IO.File.OpenText(path + "/HighScore.txt")) {
+                // File format: a count line, then for each entry a Min line (int) and a Max line
+                // (float).
+                count = int.Parse(file.ReadLine());
+                for (int i = 0; i < count; i++) {
+                    loadListScore.Add(int.Parse(file.ReadLine()));
+                    loadListScore2.Add(float.Parse(file.ReadLine()));
+                }
+                file.Close();
             }
-            file.Close();
         }
         catch (System.Exception e) {
             print(e.Message);
+            count = loadListScore2.Count;
         }
 
         bool bMade = false;

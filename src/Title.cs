@@ -195,13 +195,14 @@ public class Title : MonoBehaviour
         try {
             string path = Application.persistentDataPath;
 
-            System.IO.StreamReader file = System.IO.File.OpenText(path + "/HighScore.txt");
-            int count = int.Parse(file.ReadLine());
-            for (int i = 0; i < count; i++) {
-                m_listScore.Add(int.Parse(file.ReadLine()));
-                m_listScore2.Add(float.Parse(file.ReadLine()));
+            using (System.IO.StreamReader file = System.IO.File.OpenText(path + "/HighScore.txt")) {
+                int count = int.Parse(file.ReadLine());
+                for (int i = 0; i < count; i++) {
+                    m_listScore.Add(int.Parse(file.ReadLine()));
+                    m_listScore2.Add(float.Parse(file.ReadLine()));
+                }
+                file.Close();
             }
-            file.Close();
         }
         catch (System.Exception e) {
             print(e.Message);

@@ -76,9 +76,9 @@ public class User
             for (int i = 0; i < this.m_cards.Count; i++)
             {
                 Card card = ((GameObject)m_cards[i]).GetComponent<Card>();
+                pos.z = -0.1f * i;
                 card.SendMessage("MoveTo", pos, SendMessageOptions.DontRequireReceiver);
                 pos.x += gap;
-                pos.z = -0.1f * i;
 
                 // Short delay so the cards slide out one after another.
                 yield return new WaitForSeconds(0.05f);

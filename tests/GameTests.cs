@@ -279,6 +279,9 @@ public class GameTests
 
         File.WriteAllText(file, "3\n5\n12\n9\n9\n12\n5\n");
         Assert.Equal("5 9 9 12 / 12 9 9 5 @1,1", Lists(LoadHighScore(9)));
+        // A bad line ends the read; the pairs before it are kept.
+        File.WriteAllText(file, "3\n5\n12\n9\nx\n");
+        Assert.Equal("5 9 / 12 9 @1,1", Lists(LoadHighScore(9)));
 
         string ten = "10\n" + string.Concat(Enumerable.Range(1, 10).Select(i => i + "\n" + (101 - i) + "\n"));
         File.WriteAllText(file, ten);
