@@ -82,7 +82,6 @@ public class Card : MonoBehaviour
 			n /= 10;
 		}
 		int digits = i;
-		n = m_index;
 		for (i = 1; i <= 3; ++i)
 		{
 			if (i <= digits) {
@@ -93,7 +92,6 @@ public class Card : MonoBehaviour
 			} else {
 				renderer.materials[i].mainTexture = (Texture2D)Resources.Load("Images/tex_CardEmpty", typeof(Texture2D));
 			}
-			n /= 10;
 		}
 
 		renderer.materials[4].mainTexture = (Texture2D)Resources.Load("Images/tex_Penalty" + GetPenalty(), typeof(Texture2D));

@@ -35,7 +35,7 @@ public class Logic : MonoBehaviour
 
         // The planes scale with aspect ratio so the board fills the screen width; the score plane
         // takes 15% of that width.
-        float ratio = (float)Screen.width / (float)Screen.height;
+        float ratio = (float)Screen.width / Screen.height;
 
         Vector3 scale = new Vector3(ratio * 2.0f, 1.0f, 2.0f);
         m_planeBoard.transform.localScale = scale;
@@ -85,7 +85,7 @@ public class Logic : MonoBehaviour
                 RaycastHit hit;
                 Ray ray = Camera.main.ScreenPointToRay(Input.GetTouch(0).position);
                 if (Physics.Raycast(ray, out hit) == true) {
-                    Card card = hit.transform.gameObject.GetComponent<Card>() as Card;
+                    Card card = hit.transform.gameObject.GetComponent<Card>();
                     if (card) {
                         card.SendMessage("ProcessMouseUp", SendMessageOptions.DontRequireReceiver);
                     }
@@ -110,11 +110,10 @@ public class Logic : MonoBehaviour
 
         // Each position swaps with a random one at or after it, so every order is equally likely.
         for (int i = 0; i < 104; i++) {
-            int n1 = i;
-            int n2 = Random.Range(i, 104);
-            int temp = aCards[n1];
-            aCards[n1] = aCards[n2];
-            aCards[n2] = temp;
+            int j = Random.Range(i, 104);
+            int temp = aCards[i];
+            aCards[i] = aCards[j];
+            aCards[j] = temp;
         }
 
         int index = 0;
@@ -164,7 +163,7 @@ public class Logic : MonoBehaviour
 
     public static void SelectCard(GameObject obj)
     {
-        User user = FindOwner(obj.GetComponent<Card>() as Card);
+        User user = FindOwner(obj.GetComponent<Card>());
         // Only the human's cards can be chosen. Entry 0 of m_listSelect is assumed to be that card
         // when the AI picks are appended.
         if (user == m_user[0]) {
@@ -211,8 +210,8 @@ public class Logic : MonoBehaviour
         // 1. 소팅
         for (int i = 0; i < m_listSelect.Count - 1; i++) {
             for (int j = i + 1; j < m_listSelect.Count; j++) {
-                Card card1 = ((GameObject)m_listSelect[i]).GetComponent<Card>() as Card;
-                Card card2 = ((GameObject)m_listSelect[j]).GetComponent<Card>() as Card;
+                Card card1 = ((GameObject)m_listSelect[i]).GetComponent<Card>();
+                Card card2 = ((GameObject)m_listSelect[j]).GetComponent<Card>();
                 if (card1.GetIndex() > card2.GetIndex()) {
                     m_listSelect.Insert(j + 1, m_listSelect[i]);
                     m_listSelect.RemoveAt(i);
@@ -279,8 +278,7 @@ public class Logic : MonoBehaviour
 
     void OnGUI()
     {
-        float sizeX = Screen.height;
-        int fontSize = (int)(sizeX / 20.0f);
+        int fontSize = (int)(Screen.height / 20.0f);
         m_txtScore.fontSize = fontSize;
 
         m_txtScore.text = "[Score]\n";
@@ -304,10 +302,9 @@ public class Logic : MonoBehaviour
 
         // 박스
         GUIStyle style = new GUIStyle(GUI.skin.box);
-        GUIStyleState state = style.normal;
         Texture2D texture = (Texture2D)Resources.Load("Images/box_Background");
         style.active.background = texture;
-        state.background = style.hover.background = texture;
+        style.normal.background = style.hover.background = texture;
         GUI.Box(rect, "", style);
 
         GUI.BeginGroup(rect);
@@ -399,10 +396,9 @@ public class Logic : MonoBehaviour
         GUIStyle btnStyle = new GUIStyle(GUI.skin.button);
         btnStyle.fontSize = (int)(size.y * 0.1f * 0.8f);
         btnStyle.alignment = TextAnchor.UpperCenter;
-        state = btnStyle.normal;
         texture = (Texture2D)Resources.Load("Images/btn_Restart");
         btnStyle.hover.background = texture;
-        state.background = texture;
+        btnStyle.normal.background = texture;
         btnStyle.active.background = (Texture2D)Resources.Load("Images/btn_Restart_Active");
 
         float sizeY = size.y * 0.1f;
@@ -423,10 +419,9 @@ public class Logic : MonoBehaviour
         sizeX = sizeY * 79.0f / 45.0f;
         btnRect.x = size.x * 0.7f;
         btnRect.width = sizeX;
-        state = btnStyle.normal;
         texture = (Texture2D)Resources.Load("Images/btn_Exit");
         btnStyle.hover.background = texture;
-        state.background = texture;
+        btnStyle.normal.background = texture;
         btnStyle.active.background = (Texture2D)Resources.Load("Images/btn_Exit_Active");
         if (GUI.Button(btnRect, "", btnStyle)) {
             SaveHighScore();

@@ -49,10 +49,9 @@ public class Title : MonoBehaviour
 
         GUIStyle btnStyle = new GUIStyle(GUI.skin.button);
         btnStyle.alignment = TextAnchor.MiddleCenter;
-        GUIStyleState state = btnStyle.normal;
         Texture2D texture = (Texture2D)Resources.Load("Images/btn_HighScore");
         btnStyle.hover.background = texture;
-        state.background = texture;
+        btnStyle.normal.background = texture;
         btnStyle.active.background = (Texture2D)Resources.Load("Images/btn_HighScore_Active");
         if (GUI.Button(rect, new GUIContent(), btnStyle)) {
             LoadHighScore();
@@ -63,10 +62,9 @@ public class Title : MonoBehaviour
             googleAnalytics.LogEvent("Game", "Button", "HighScore", 0);
         }
 
-        state = btnStyle.normal;
         texture = (Texture2D)Resources.Load("Images/btn_Start");
         btnStyle.hover.background = texture;
-        state.background = texture;
+        btnStyle.normal.background = texture;
         btnStyle.active.background = (Texture2D)Resources.Load("Images/btn_Start_Active");
         rect.x = width * 0.55f;
         rect.width = sizeY * 311.0f / 68.0f;
@@ -94,10 +92,9 @@ public class Title : MonoBehaviour
 
         // 박스
         GUIStyle style = new GUIStyle(GUI.skin.box);
-        GUIStyleState state = style.normal;
         Texture2D texture = (Texture2D)Resources.Load("Images/box_Background");
         style.active.background = texture;
-        state.background = style.hover.background = texture;
+        style.normal.background = style.hover.background = texture;
         GUI.Box(rect, "", style);
 
         GUI.BeginGroup(rect);
@@ -163,10 +160,9 @@ public class Title : MonoBehaviour
 
 
         GUIStyle btnStyle = new GUIStyle(GUI.skin.button);
-        state = btnStyle.normal;
         texture = (Texture2D)Resources.Load("Images/btn_Back");
         btnStyle.hover.background = texture;
-        state.background = texture;
+        btnStyle.normal.background = texture;
         btnStyle.active.background = (Texture2D)Resources.Load("Images/btn_Back_Active");
 
 
