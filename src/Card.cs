@@ -21,8 +21,8 @@ public class Card : MonoBehaviour
 		if (m_move) {
 			Vector3 vec = (m_target - transform.position).normalized * m_speed * Time.deltaTime;
 			float vecLen = vec.magnitude;
-			float vecLen2 = (m_target - transform.position).magnitude;
-			if (vecLen2 <= vecLen) {
+			float distance = (m_target - transform.position).magnitude;
+			if (distance <= vecLen) {
 				transform.position = m_target;
 				m_move = false;
 				if (m_destroy) {

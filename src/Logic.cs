@@ -268,13 +268,13 @@ public class Logic : MonoBehaviour
     #region HighScore
 
     /// <summary>
-    /// The Min list is lowest first and the Max list is highest first; m_scoreNow and m_scoreNow2
-    /// mark where this game's score landed, or -1.
+    /// The Min list is lowest first and the Max list is highest first; m_minScoreNow and
+    /// m_maxScoreNow mark where this game's score landed, or -1.
     /// </summary>
-    ArrayList m_listScore = new ArrayList();
-    ArrayList m_listScore2 = new ArrayList();
-    int m_scoreNow = -1;
-    int m_scoreNow2 = -1;
+    ArrayList m_listMinScore = new ArrayList();
+    ArrayList m_listMaxScore = new ArrayList();
+    int m_minScoreNow = -1;
+    int m_maxScoreNow = -1;
 
     void OnGUI()
     {
@@ -351,13 +351,13 @@ public class Logic : MonoBehaviour
         label.alignment = TextAnchor.UpperLeft;
         for (int i = 0; i < 10; i++) {
             str = (i + 1) + ". ";
-            if (i < m_listScore.Count) {
-                str += m_listScore[i] + " pts";
+            if (i < m_listMinScore.Count) {
+                str += m_listMinScore[i] + " pts";
             } else {
                 str += "-----";
             }
 
-            if (i == m_scoreNow) {
+            if (i == m_minScoreNow) {
                 label.normal.textColor = Color.yellow;
             } else {
                 label.normal.textColor = new Color(188.0f / 255.0f, 194.0f / 255.0f, 89.0f / 255.0f);
@@ -375,13 +375,13 @@ public class Logic : MonoBehaviour
         label.alignment = TextAnchor.UpperLeft;
         for (int i = 0; i < 10; i++) {
             str = (i + 1) + ". ";
-            if (i < m_listScore2.Count) {
-                str += m_listScore2[i] + " pts";
+            if (i < m_listMaxScore.Count) {
+                str += m_listMaxScore[i] + " pts";
             } else {
                 str += "-----";
             }
 
-            if (i == m_scoreNow2) {
+            if (i == m_maxScoreNow) {
                 label.normal.textColor = Color.yellow;
             } else {
                 label.normal.textColor = new Color(245.0f / 255.0f, 184.0f / 255.0f, 88.0f / 255.0f);
@@ -440,13 +440,13 @@ public class Logic : MonoBehaviour
     /// </summary>
     void LoadHighScore()
     {
-        m_listScore.Clear();
-        m_scoreNow = -1;
+        m_listMinScore.Clear();
+        m_minScoreNow = -1;
 
         int count = 0;
-        ArrayList loadListScore = new ArrayList();
-        ArrayList loadListScore2 = new ArrayList();
-        loadListScore.Clear();
+        ArrayList loadListMinScore = new ArrayList();
+        ArrayList loadListMaxScore = new ArrayList();
+        loadListMinScore.Clear();
 
         try {
             string path = Application.persistentDataPath;
@@ -455,50 +455,50 @@ public class Logic : MonoBehaviour
                 // (float).
                 count = int.Parse(file.ReadLine());
                 for (int i = 0; i < count; i++) {
-                    loadListScore.Add(int.Parse(file.ReadLine()));
-                    loadListScore2.Add(float.Parse(file.ReadLine()));
+                    loadListMinScore.Add(int.Parse(file.ReadLine()));
+                    loadListMaxScore.Add(float.Parse(file.ReadLine()));
                 }
                 file.Close();
             }
         }
         catch (System.Exception e) {
             print(e.Message);
-            count = loadListScore2.Count;
+            count = loadListMaxScore.Count;
         }
 
-        bool bMade = false;
-        bool bMade2 = false;
+        bool bMadeMin = false;
+        bool bMadeMax = false;
         int i2 = 0;
         for (i2 = 0; i2 < count; i2++) {
             // The score goes before the first stored value it does not exceed, so with 5, 9 and a
             // new 7 the list becomes 5, 7, 9.
-            if (!bMade && Data.m_score[0] <= (int)loadListScore[i2]) {
-                m_listScore.Add(Data.m_score[0]);
-                m_scoreNow = i2;
-                bMade = true;
+            if (!bMadeMin && Data.m_score[0] <= (int)loadListMinScore[i2]) {
+                m_listMinScore.Add(Data.m_score[0]);
+                m_minScoreNow = i2;
+                bMadeMin = true;
             }
 
             // The Max list is descending, so the score goes before the first stored value it
             // equals or exceeds.
-            if (!bMade2 && Data.m_score[0] >= (float)loadListScore2[i2]) {
-                m_listScore2.Add(Data.m_score[0]);
-                m_scoreNow2 = i2;
-                bMade2 = true;
+            if (!bMadeMax && Data.m_score[0] >= (float)loadListMaxScore[i2]) {
+                m_listMaxScore.Add(Data.m_score[0]);
+                m_maxScoreNow = i2;
+                bMadeMax = true;
             }
 
-            m_listScore.Add(loadListScore[i2]);
-            m_listScore2.Add(loadListScore2[i2]);
+            m_listMinScore.Add(loadListMinScore[i2]);
+            m_listMaxScore.Add(loadListMaxScore[i2]);
         }
         // If no slot was found, the score is appended at the end; the lists can then hold count +
         // 1 entries.
-        if (!bMade) {
-            m_listScore.Add(Data.m_score[0]);
-            m_scoreNow = i2;
+        if (!bMadeMin) {
+            m_listMinScore.Add(Data.m_score[0]);
+            m_minScoreNow = i2;
         }
 
-        if (!bMade2) {
-            m_listScore2.Add(Data.m_score[0]);
-            m_scoreNow2 = i2;
+        if (!bMadeMax) {
+            m_listMaxScore.Add(Data.m_score[0]);
+            m_maxScoreNow = i2;
         }
     }
 
@@ -510,11 +510,11 @@ public class Logic : MonoBehaviour
             print(path + "/HighScore.txt");
 
             // At most ten pairs are written; any entry past the top ten is dropped here.
-            int count = Mathf.Min(10, m_listScore.Count);
+            int count = Mathf.Min(10, m_listMinScore.Count);
             file.WriteLine(count);
             for (int i = 0; i < count; i++) {
-                file.WriteLine(m_listScore[i]);
-                file.WriteLine(m_listScore2[i]);
+                file.WriteLine(m_listMinScore[i]);
+                file.WriteLine(m_listMaxScore[i]);
             }
             file.Flush();
             file.Close();

@@ -10,8 +10,8 @@ public class Title : MonoBehaviour
 
     bool m_showHighScore = false;
 
-    ArrayList m_listScore = new ArrayList();
-    ArrayList m_listScore2 = new ArrayList();
+    ArrayList m_listMinScore = new ArrayList();
+    ArrayList m_listMaxScore = new ArrayList();
 
     void Start()
     {
@@ -117,10 +117,10 @@ public class Title : MonoBehaviour
 
 
         // TOP 10
-        float x = size.x * 0.2f;
+        float rowWidth = size.x * 0.2f;
         // Each of the ten rows gets a tenth of 57% of the panel height.
-        float y = size.y * 0.57f / 10.0f;
-        rect = new Rect(size.x * 0.25f, size.y * 0.21f, x, y);
+        float rowHeight = size.y * 0.57f / 10.0f;
+        rect = new Rect(size.x * 0.25f, size.y * 0.21f, rowWidth, rowHeight);
 
         label.alignment = TextAnchor.UpperLeft;
         // The font fills about 60% of the row height; dividing by 13 rather than 10 makes it a
@@ -131,14 +131,14 @@ public class Title : MonoBehaviour
         string str;
         for (int i = 0; i < 10; i++) {
             str = (i + 1) + ". ";
-            if (i < m_listScore.Count) {
-                str += m_listScore[i] + " pts";
+            if (i < m_listMinScore.Count) {
+                str += m_listMinScore[i] + " pts";
             } else {
                 str += "-----";
             }
 
             GUI.Label(rect, str, label);
-            rect.y += y;
+            rect.y += rowHeight;
         }
 
         // The Max column restarts at the same top y as the Min column.
@@ -148,14 +148,14 @@ public class Title : MonoBehaviour
         label.normal.textColor = new Color(245.0f / 255.0f, 184.0f / 255.0f, 88.0f / 255.0f);
         for (int i = 0; i < 10; i++) {
             str = (i + 1) + ". ";
-            if (i < m_listScore2.Count) {
-                str += m_listScore2[i] + " pts";
+            if (i < m_listMaxScore.Count) {
+                str += m_listMaxScore[i] + " pts";
             } else {
                 str += "-----";
             }
 
             GUI.Label(rect, str, label);
-            rect.y += y;
+            rect.y += rowHeight;
         }
 
 
@@ -185,8 +185,8 @@ public class Title : MonoBehaviour
     /// </summary>
     void LoadHighScore()
     {
-        m_listScore.Clear();
-        m_listScore2.Clear();
+        m_listMinScore.Clear();
+        m_listMaxScore.Clear();
 
         try {
             string path = Application.persistentDataPath;
@@ -194,8 +194,8 @@ public class Title : MonoBehaviour
             using (System.IO.StreamReader file = System.IO.File.OpenText(path + "/HighScore.txt")) {
                 int count = int.Parse(file.ReadLine());
                 for (int i = 0; i < count; i++) {
-                    m_listScore.Add(int.Parse(file.ReadLine()));
-                    m_listScore2.Add(float.Parse(file.ReadLine()));
+                    m_listMinScore.Add(int.Parse(file.ReadLine()));
+                    m_listMaxScore.Add(float.Parse(file.ReadLine()));
                 }
                 file.Close();
             }

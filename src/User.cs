@@ -136,43 +136,43 @@ public class User
     }
 
     /// <summary>
-    /// Picks the card with the lowest first value, breaking ties by the lower second value. On a
-    /// full tie the earliest card wins. Throws if the hand is empty.
+    /// Picks the card with the lowest buffer from Board.CalcGameValue, breaking ties by the lower
+    /// penalty. On a full tie the earliest card wins. Throws if the hand is empty.
     /// </summary>
     public GameObject SelectCard()
     {
-        GameObject select_card = (GameObject)this.m_cards[0];
+        GameObject selectCard = (GameObject)this.m_cards[0];
         // 101 acts as an upper bound, so any card scoring below it is chosen.
-        int cmp1 = 101;
-        int cmp2 = 101;
+        int minBuffer = 101;
+        int minPenalty = 101;
 
         for (int i = 0; i < this.m_cards.Count; i++)
         {
-            int s1 = 0;
-            int s2 = 0;
+            int buffer = 0;
+            int penalty = 0;
 
             GameObject obj = (GameObject)this.m_cards[i];
 
-            Board.CalcGameValue(obj, out s1, out s2);
+            Board.CalcGameValue(obj, out buffer, out penalty);
 
-            if (cmp1 > s1)
+            if (minBuffer > buffer)
             {
-                cmp1 = s1;
-                cmp2 = s2;
-                select_card = obj;
+                minBuffer = buffer;
+                minPenalty = penalty;
+                selectCard = obj;
             }
-            else if (cmp1 == s1)
+            else if (minBuffer == buffer)
             {
-                if (cmp2 > s2)
+                if (minPenalty > penalty)
                 {
-                    cmp1 = s1;
-                    cmp2 = s2;
-                    select_card = obj;
+                    minBuffer = buffer;
+                    minPenalty = penalty;
+                    selectCard = obj;
                 }
             }
         }
 
-        return select_card;
+        return selectCard;
     }
 
     public void RemoveCard(GameObject obj)

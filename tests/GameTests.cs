@@ -236,7 +236,7 @@ public class GameTests
     }
 
     [Fact]
-    public void ComputerPlaysTheLowestFirstValueThenTheLowestPenalty()
+    public void ComputerPlaysTheLowestBufferThenTheLowestPenalty()
     {
         Logic.m_state = Logic.STATE.INIT;
         Array.Fill(Data.m_card, 1);
@@ -267,8 +267,8 @@ public class GameTests
 
     static string Lists(Logic logic)
     {
-        return string.Join(" ", Field<ArrayList>(logic, "m_listScore").Cast<object>()) + " / " + string.Join(" ", Field<ArrayList>(logic, "m_listScore2").Cast<object>())
-            + " @" + Field<int>(logic, "m_scoreNow") + "," + Field<int>(logic, "m_scoreNow2");
+        return string.Join(" ", Field<ArrayList>(logic, "m_listMinScore").Cast<object>()) + " / " + string.Join(" ", Field<ArrayList>(logic, "m_listMaxScore").Cast<object>())
+            + " @" + Field<int>(logic, "m_minScoreNow") + "," + Field<int>(logic, "m_maxScoreNow");
     }
 
     [Fact]
