@@ -139,7 +139,6 @@ public class Admob : MonoBehaviour
 				m_curFailCnt = int.Parse (file.ReadLine());
 				m_showCnt = int.Parse (file.ReadLine());
 				m_tryCnt = int.Parse (file.ReadLine());
-				file.Close ();
 			}
 		} catch (Exception e) {
 			print (e.Message);

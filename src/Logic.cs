@@ -458,7 +458,6 @@ public class Logic : MonoBehaviour
                     loadListMinScore.Add(int.Parse(file.ReadLine()));
                     loadListMaxScore.Add(float.Parse(file.ReadLine()));
                 }
-                file.Close();
             }
         }
         catch (System.Exception e) {

@@ -197,7 +197,6 @@ public class Title : MonoBehaviour
                     m_listMinScore.Add(int.Parse(file.ReadLine()));
                     m_listMaxScore.Add(float.Parse(file.ReadLine()));
                 }
-                file.Close();
             }
         }
         catch (System.Exception e) {
